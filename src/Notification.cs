@@ -7,8 +7,6 @@ using System.Web.UI;
 
 namespace PelriNia
 {
-    public delegate void PreNotificationEventHandler(object sender, PreNotificationEventArgs e);
-
     public class PreNotificationEventArgs : System.EventArgs
     {
 
@@ -55,10 +53,6 @@ namespace PelriNia
     }
 
 
-    /// <summary>
-    /// Events
-    /// </summary>
-    public delegate void NotificationDoneEventHandler(object sender, EventArgs e);
 
 
     /// <summary>

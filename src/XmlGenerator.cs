@@ -7,39 +7,6 @@ using System.ComponentModel;
 
 namespace PelriNia
 {
-	#region Delegate Declarations and Event Arg Classes
-	public delegate void CustomerAddedEventHandler(object sender,CustomerAddedEventArgs e);
-	public class CustomerAddedEventArgs : EventArgs
-	{
-		public CustomerAddedEventArgs(Customer Cust,System.Data.DataRow Data){this.Customer=Cust;this.Data=Data;}
-		public System.Data.DataRow Data;
-		public Customer Customer;
-	}
-
-	public delegate void OrderAddedEventHandler(object sender,OrderAddedEventArgs e);
-	public class OrderAddedEventArgs : EventArgs
-	{
-		public OrderAddedEventArgs(Customer Cust,System.Data.DataRow CustData,Order Ord,System.Data.DataRow OrdData)
-			{this.Customer=Cust;this.CustData=CustData;this.Order=Ord;this.OrderData=OrdData;}
-		public System.Data.DataRow CustData;
-		public System.Data.DataRow OrderData;
-		public Customer Customer;
-		public Order Order;
-	}
-
-	public delegate void OrderItemAddedEventHandler(object sender,OrderItemAddedEventArgs e);
-	public class OrderItemAddedEventArgs : EventArgs
-	{
-		public OrderItemAddedEventArgs(Customer Cust,System.Data.DataRow CustData,Order Ord,System.Data.DataRow OrdData,OrderItem Item,System.Data.DataRow ItemData)
-			{this.Customer=Cust;this.CustData=CustData;this.Order=Ord;this.OrderData=OrdData;this.OrderItem=Item;this.OrderItemData=ItemData;}
-		public System.Data.DataRow CustData;
-		public System.Data.DataRow OrderData;
-		public System.Data.DataRow OrderItemData;
-		public Customer Customer;
-		public Order Order;
-		public OrderItem OrderItem;
-	}
-	#endregion
 
 	/// <summary>
 	/// Inner markup fills the mapping collections through their properties rather than becoming
