@@ -40,6 +40,7 @@ namespace PelriNia
 
         public void CopyTo(System.Array ar, int index)
         {
+            MyCollCollection.CopyTo(ar, index);
         }
 
         public virtual OrderMapping this[int index]
@@ -55,7 +56,7 @@ namespace PelriNia
 
         public void Insert(int index, Object item)
         {
-            MyCollCollection[index] = item;
+            MyCollCollection.Insert(index, item);
         }
 
         public int Add(Object item)

@@ -44,10 +44,7 @@ namespace PelriNia
 		{
 			get{return MyCollCollection.SyncRoot;}
 		}
-		/// <summary>
-		/// Copies nothing, so callers relying on CopyTo receive an untouched array.
-		/// </summary>
-		public void CopyTo(Array ar, int index){}
+		public void CopyTo(Array ar, int index){MyCollCollection.CopyTo(ar, index);}
 		public virtual  SelectionField this[int index]
 		{
 			get{return (SelectionField)MyCollCollection[index];}
