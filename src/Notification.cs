@@ -195,6 +195,10 @@ namespace PelriNia
                 l_DbLayer.Close();
 
 
+                /// Raise events
+                OnNotificationDone(EventArgs.Empty);
+
+
             }
 
         }

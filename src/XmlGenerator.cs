@@ -448,8 +448,7 @@ namespace PelriNia
 				case "despatchdate":
 					NewOrder.DespatchDate = Value.ToString();
 					break;
-				// The key "insertss" must be entered exactly as spelled to reach InsertAs.
-				case "insertss":
+				case "insertas":
 					NewOrder.InsertAs = Value.ToString();
 					break;
 				case "paymentref":
