@@ -118,8 +118,14 @@ namespace PelriNia.Stubs
                     Send(((MemoryStream)l_Out.BaseStream).ToArray());
                 }
             }
-            catch (IOException)
+            catch (Exception l_Error)
             {
+                // A closed connection ends quietly; any other fault ends this connection, not the
+                // server.
+                if (!(l_Error is IOException))
+                {
+                    Console.Error.WriteLine(l_Error);
+                }
             }
             finally
             {
