@@ -264,9 +264,9 @@ namespace PelriNia
         {
             IDbDataParameter Param = this.Command.CreateParameter();
             Param.ParameterName = ParameterName;
-            // The value is always sent as its ToString text, and the provider converts it to the
-            // given DbType.
-            Param.Value = Value.ToString();
+            // The value is handed on as it is (DBNull, byte[] and DateTime included), and the
+            // provider converts it to the given DbType.
+            Param.Value = Value;
             Param.DbType = DataType;
             this.Command.Parameters.Add(Param);
         }
@@ -387,11 +387,12 @@ namespace PelriNia
         }
 
         /// <summary>
-        /// The adapter wraps the shared command, so it runs the current CommandText with the
+        /// The adapter wraps the shared command, so it runs the stored CommandText with the
         /// current parameters. Any type other than OleDb and Odbc gets a SqlClient adapter.
         /// </summary>
         private IDbDataAdapter GetDataAdapter()
         {
+            this.Command.CommandText = this.CommandText;
             switch (this.DataBaseType)
             {
                 case DataBaseTypes.OleDb: return new System.Data.OleDb.OleDbDataAdapter((System.Data.OleDb.OleDbCommand)this.Command);
@@ -652,8 +653,8 @@ namespace PelriNia
         #region Save last Sql : LEGACY CODE
 
         /// <summary>
-        /// Maps a CLR type to a DbType by its full name. Any type not listed, such as Guid or
-        /// byte[], becomes DbType.Object.
+        /// Maps a CLR type to a DbType by its full name. Any type not listed, such as Guid,
+        /// becomes DbType.Object.
         /// </summary>
         public System.Data.DbType getDbType(System.Type SystemType)
         {
@@ -662,6 +663,7 @@ namespace PelriNia
                 case "System.String": return DbType.String;
                 case "System.Boolean": return DbType.Boolean;
                 case "System.Byte": return DbType.Byte;
+                case "System.Byte[]": return DbType.Binary;
                 case "System.DateTime": return DbType.DateTime;
                 case "System.Decimal": return DbType.Decimal;
                 case "System.Double": return DbType.Double;
@@ -726,15 +728,15 @@ namespace PelriNia
             {
                 if (Col.ColumnName != IdentifierField)
                 {
-                    SQL = SQL + " [" + Col.ColumnName + "]=@" + Col.ColumnName + ",";
-                    DB.AddParameter("@" + Col.ColumnName, Row[Col.ColumnName], getDbType(Col.DataType));
+                    SQL = SQL + " [" + Col.ColumnName.Replace("]", "]]") + "]=@p" + Col.Ordinal + ",";
+                    DB.AddParameter("@p" + Col.Ordinal, Row[Col.ColumnName], getDbType(Col.DataType));
                 }
             }
             // Drops the trailing comma left by the SET loop.
             SQL = SQL.Substring(0, SQL.Length - 1);
-            SQL = SQL + " WHERE [" + IdentifierField + "] = @" + IdentifierField;
+            SQL = SQL + " WHERE [" + IdentifierField.Replace("]", "]]") + "] = @p" + Row.Table.Columns[IdentifierField].Ordinal;
             DB.CommandText = SQL;
-            DB.AddParameter("@" + IdentifierField, Row[IdentifierField], getDbType(Row.Table.Columns[IdentifierField].DataType));
+            DB.AddParameter("@p" + Row.Table.Columns[IdentifierField].Ordinal, Row[IdentifierField], getDbType(Row.Table.Columns[IdentifierField].DataType));
             DB.ExecuteNonQuery();
         }
 
@@ -751,23 +753,23 @@ namespace PelriNia
             {
                 if (Col.ColumnName != IdentifierField)
                 {
-                    SQL = SQL + " [" + Col.ColumnName + "]=@" + Col.ColumnName + ",";
-                    DB.AddParameter("@" + Col.ColumnName, "", getDbType(Col.DataType));
+                    SQL = SQL + " [" + Col.ColumnName.Replace("]", "]]") + "]=@p" + Col.Ordinal + ",";
+                    DB.AddParameter("@p" + Col.Ordinal, "", getDbType(Col.DataType));
                 }
             }
             SQL = SQL.Substring(0, SQL.Length - 1);
-            SQL = SQL + " WHERE [" + IdentifierField + "] = @" + IdentifierField;
+            SQL = SQL + " WHERE [" + IdentifierField.Replace("]", "]]") + "] = @p" + Table.Columns[IdentifierField].Ordinal;
             DB.CommandText = SQL;
-            DB.AddParameter("@" + IdentifierField, "", getDbType(Table.Columns[IdentifierField].DataType));
+            DB.AddParameter("@p" + Table.Columns[IdentifierField].Ordinal, "", getDbType(Table.Columns[IdentifierField].DataType));
             foreach (System.Data.DataRow Row in Table.Rows)
             {
                 if (Row.RowState == DataRowState.Modified)
                 {
                     foreach (System.Data.IDataParameter Param in DB.Parameters)
                     {
-                        // The parameter name minus its leading @ is the column name, which ties
-                        // each parameter to its column.
-                        Param.Value = Row[Param.ParameterName.Substring(1)];
+                        // The parameter name minus its leading @p is the column's ordinal, which
+                        // ties each parameter to its column.
+                        Param.Value = Row[int.Parse(Param.ParameterName.Substring(2))];
                     }
                     DB.ExecuteNonQuery();
                 }
@@ -776,16 +778,16 @@ namespace PelriNia
 
         /// <summary>
         /// Builds an HTML fragment listing the stored CommandText and each parameter's name, value
-        /// and DbType.
+        /// and DbType, HTML-encoded.
         /// </summary>
         public string GetDebugString()
         {
             System.Text.StringBuilder Text = new System.Text.StringBuilder();
-            Text.Append("<p><b>CommandText:</b><br>" + CommandText + "</p>");
+            Text.Append("<p><b>CommandText:</b><br>" + System.Net.WebUtility.HtmlEncode(CommandText) + "</p>");
             Text.Append("<p><b>Paremeters:</b><br>");
             foreach (IDbDataParameter Param in this.Parameters)
             {
-                Text.Append("<b>(" + Param.ParameterName + ")(" + Param.Value + ")(" + Param.DbType.ToString() + ")<br>");
+                Text.Append("<b>(" + System.Net.WebUtility.HtmlEncode(Param.ParameterName) + ")(" + System.Net.WebUtility.HtmlEncode(System.Convert.ToString(Param.Value)) + ")(" + Param.DbType.ToString() + ")<br>");
             }
             Text.Append("</p>");
             return Text.ToString();
@@ -872,8 +874,8 @@ namespace PelriNia
                     Results = Results + Row["TABLE_NAME"] + ",";
                 }
             }
-            Results = Results.Substring(0, Results.Length - 1);
-            return Results.Split(',');
+            Results = Results.TrimEnd(',');
+            return (Results == "") ? new string[0] : Results.Split(',');
         }
 
         public string[] GetColumnsOleDb(string TableName)
@@ -889,8 +891,8 @@ namespace PelriNia
             {
                 Results = Results + Row["COLUMN_NAME"] + ",";
             }
-            Results = Results.Substring(0, Results.Length - 1);
-            return Results.Split(',');
+            Results = Results.TrimEnd(',');
+            return (Results == "") ? new string[0] : Results.Split(',');
         }
 
         #endregion
@@ -912,8 +914,8 @@ namespace PelriNia
             {
                 Results = Results + Row["TABLE_NAME"] + ",";
             }
-            Results = Results.Substring(0, Results.Length - 1);
-            return Results.Split(',');
+            Results = Results.TrimEnd(',');
+            return (Results == "") ? new string[0] : Results.Split(',');
         }
 
         public string[] GetColumnsSQLServer(string TableName)

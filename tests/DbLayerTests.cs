@@ -49,6 +49,9 @@ namespace PelriNia.Tests
             }
             l_Db.CommandText = "SELECT * FROM Products";
             Assert.Equal("Tea & Cake", l_Db.GetDataTable().Rows[0]["Name"]);
+            // The adapter runs the stored SELECT, not the last SQL handed to an Execute method.
+            l_Db.ExecuteNonQuery("INSERT INTO Products (Name, Qty) VALUES ('Jam', 1)");
+            Assert.Equal(2, l_Db.GetDataTable().Rows.Count);
             l_Db.Close();
             Assert.Equal(ConnectionState.Closed, l_Db.Connection.State);
         }
@@ -65,6 +68,8 @@ namespace PelriNia.Tests
             DataRow l_Row = l_Db.GetDataRow();
             Assert.Equal(new object[] { "integer", "real", "text", "text" }, l_Row.ItemArray);
             Assert.Contains("<b>(@A)(5)(Int32)<br><b>(@B)(2.5)(Double)<br><b>(@C)(5)(String)<br>", l_Db.GetDebugString());
+            l_Db.AddParameter("@E", "<i>");
+            Assert.Contains("<b>(@E)(&lt;i&gt;)(String)<br>", l_Db.GetDebugString());
         }
 
         [Fact]
@@ -124,6 +129,18 @@ namespace PelriNia.Tests
 
             l_Db.CommandText = "SELECT Name || ':' || Qty AS Line FROM Edits ORDER BY Id";
             Assert.Equal(new object[] { "Changed1:10", "Item2:99", "Changed3:30" }, l_Db.GetArray("Line", "").ToArray());
+
+            // A column name with a space, a null and binary data.
+            l_Db.ExecuteNonQuery("DROP TABLE IF EXISTS Files; CREATE TABLE Files (Id INTEGER PRIMARY KEY, [File Name] TEXT, Data BLOB, Size INT); INSERT INTO Files VALUES (1, 'a.txt', x'00', 1), (2, 'b.txt', x'00', 2)");
+            l_Db.CommandText = "SELECT * FROM Files ORDER BY Id";
+            l_Table = l_Db.GetDataTable();
+            l_Table.Rows[0]["Data"] = new byte[] { 1, 2 };
+            l_Table.Rows[0]["Size"] = DBNull.Value;
+            l_Db.Update(l_Table.Rows[0], "Files", "Id");
+            l_Table.Rows[1]["File Name"] = "c.txt";
+            l_Db.Update(l_Table, "Files", "Id");
+            l_Db.CommandText = "SELECT [File Name] || ':' || hex(Data) || ':' || IFNULL(Size, 'null') AS Line FROM Files ORDER BY Id";
+            Assert.Equal(new object[] { "a.txt:0102:null", "c.txt:00:2" }, l_Db.GetArray("Line", "").ToArray());
         }
 
         [Fact]
