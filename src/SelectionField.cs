@@ -34,7 +34,7 @@ namespace PelriNia
 		public string FormFieldOrValue
 		{
 			// Holds a request key when IsLiteralValue is false, otherwise the literal filter
-			// value; it also names the SQL parameter.
+			// value.
 			get {	return i_FormFieldOrValue;}
 			set { i_FormFieldOrValue = value; }
 		}

@@ -133,10 +133,10 @@ namespace PelriNia
 					// never widens the filter.
 					if (Context.Request[F.FormFieldOrValue] != null)
 					{
-						// The parameter name is the form key, so two fields with the same key
-						// produce duplicate parameter names.
-						SqlWhereClause += " AND [" + F.DataBaseField + "] " + GetOperator(F) + " @" + F.FormFieldOrValue;
-						MyDbLayer.AddParameter("@" + F.FormFieldOrValue, Context.Request[F.FormFieldOrValue], F.DataType);
+						// The parameter is named after the field's place in SelectionFields, so any
+						// key, or two fields with the same key, give valid and distinct names.
+						SqlWhereClause += " AND [" + F.DataBaseField + "] " + GetOperator(F) + " @SelectionField" + i;
+						MyDbLayer.AddParameter("@SelectionField" + i, Context.Request[F.FormFieldOrValue], F.DataType);
 					}
 					else
 					{
@@ -145,8 +145,8 @@ namespace PelriNia
 				}
 				else
 				{
-					SqlWhereClause += " AND [" + F.DataBaseField + "] " + GetOperator(F) + " @" + F.FormFieldOrValue;
-					MyDbLayer.AddParameter("@" + F.FormFieldOrValue, F.FormFieldOrValue, F.DataType);
+					SqlWhereClause += " AND [" + F.DataBaseField + "] " + GetOperator(F) + " @SelectionField" + i;
+					MyDbLayer.AddParameter("@SelectionField" + i, F.FormFieldOrValue, F.DataType);
 				}
 			}
 

@@ -79,7 +79,8 @@ namespace PelriNia.Tests
         [Fact]
         public void ExportEventsReachThePageWithTheirRows()
         {
-            // The page's PreSelectRecords handler turns its literal Web field into Phone.
+            // The page's PreSelectRecords handler turns its literal Web field into Phone; a literal
+            // date, with a space and punctuation, is order 102's too.
             string l_Xml = s_Site.Get("ExportEvents.aspx", "");
             Assert.Equal(new[] { "bob@brown.example", "2/York/Paid", "102/Phone/TEA-01" }, Values(l_Xml, "Seen"));
         }

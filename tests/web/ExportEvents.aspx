@@ -26,5 +26,6 @@
     OnOrderAdded="Export_OrderAdded" OnOrderItemAdded="Export_OrderItemAdded">
   <SelectionFields>
     <pel:SelectionField DataBaseField="Channel" FormFieldOrValue="Web" />
+    <pel:SelectionField DataBaseField="OrderDate" FormFieldOrValue="2024-05-02 11:00:00" />
   </SelectionFields>
 </pel:XmlGenerator>
