@@ -22,6 +22,7 @@ namespace PelriNia.Tests
             l_Order["Channel"] = "Web";
             OrderItem l_Item = l_Order.AddOrderItem();
             l_Item.ProductCode = "P1";
+            l_Item.Description = "Mug <large>";
             l_Item.Quantity = 2;
             l_Item["Colour"] = "Red";
 
@@ -39,6 +40,7 @@ namespace PelriNia.Tests
             Assert.Contains("<Channel>Web</Channel>\n\t</Orders>", l_Xml);
             Assert.Contains("\t<OrderItems>\n\t\t<OrderID>O1</OrderID>\n", l_Xml);
             Assert.Contains("<ProductCode>P1</ProductCode>", l_Xml.Substring(l_Items));
+            Assert.Contains("<Description>Mug &lt;large&gt;</Description>", l_Xml);
             Assert.Contains("<Quantity>2</Quantity>", l_Xml.Substring(l_Items));
             Assert.Contains("<Colour>Red</Colour>\n\t</OrderItems>", l_Xml);
             Assert.Equal(l_Xml, l_Helper.GetImportData());
