@@ -41,9 +41,7 @@ namespace PelriNia
 
         public bool IsSynchronized
         {
-            // Reports true even though the backing ArrayList is not synchronized; callers that
-            // lock should use SyncRoot.
-            get { return true; }
+            get { return MyCollCollection.IsSynchronized; }
         }
 
 

@@ -183,16 +183,20 @@ namespace PelriNia
                 l_DbLayer.CommandText = "UPDATE " + TableName + " SET " + OrdersExportFlag + " = 1 WHERE " + OrderIdColumn + " IN(" + l_IdList + ")";
                 
                 
-                /// Raise events
-                OnPreNotification(new PreNotificationEventArgs(l_DbLayer));
+                try
+                {
+                    /// Raise events
+                    OnPreNotification(new PreNotificationEventArgs(l_DbLayer));
                 
                 
-                /// Execute
-                l_DbLayer.ExecuteNonQuery();
-
-
-                /// Release
-                l_DbLayer.Close();
+                    /// Execute
+                    l_DbLayer.ExecuteNonQuery();
+                }
+                finally
+                {
+                    /// Release
+                    l_DbLayer.Close();
+                }
 
 
                 /// Raise events

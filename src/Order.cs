@@ -522,8 +522,7 @@ namespace PelriNia
             set
             {
 
-                i_InsertAs = value;
-                switch (i_InsertAs.ToUpper())
+                switch (value.ToUpper())
                 {
                     case "":
                     case "INVOICE":
@@ -532,8 +531,9 @@ namespace PelriNia
                         break;
 
                     default:
-                        throw new Exception(i_InsertAs + " is not a valid value for InsertAs, it must be an empty string or \"Invoice\", \"SOP\" or \"POP\"");
+                        throw new Exception(value + " is not a valid value for InsertAs, it must be an empty string or \"Invoice\", \"SOP\" or \"POP\"");
                 }
+                i_InsertAs = value;
 
             }
 

@@ -199,11 +199,11 @@ namespace PelriNia
             set
             {
 
-                i_ItemType = value;
-                if(i_ItemType != 0 & i_ItemType != 1 & i_ItemType != 2)
+                if(value != 0 & value != 1 & value != 2)
                 {
-                    throw new Exception(i_ItemType + " is not a valid value for ItemType, it must be: 0 for Stock Item, 1 for Non-Stock or 2 for Service Item");
+                    throw new Exception(value + " is not a valid value for ItemType, it must be: 0 for Stock Item, 1 for Non-Stock or 2 for Service Item");
                 }
+                i_ItemType = value;
 
             }
 

@@ -30,7 +30,7 @@ namespace PelriNia
 
         public bool IsSynchronized
         {
-            get { return true; }
+            get { return MyCollCollection.IsSynchronized; }
         }
 
         public Object SyncRoot

@@ -36,9 +36,7 @@ namespace PelriNia
 		}
 		public bool IsSynchronized
 		{
-			// Reports synchronized although no member takes a lock; callers needing thread safety
-			// must lock SyncRoot themselves.
-			get{return true;}
+			get{return MyCollCollection.IsSynchronized;}
 		}
 		public object SyncRoot
 		{
