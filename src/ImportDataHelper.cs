@@ -74,7 +74,7 @@ namespace PelriNia
                         string l_Value = l_PropertyInfo.GetValue(l_Customer, null).ToString();
                         if(l_Value != "")
                         {
-                            l_StringBuilder.Append("\t\t<" + l_PropertyDescriptor.Name + ">" + l_Value.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;") + "</" + l_PropertyDescriptor.Name + ">\n");
+                            l_StringBuilder.Append("\t\t<" + l_PropertyDescriptor.Name + ">" + Escape(l_Value) + "</" + l_PropertyDescriptor.Name + ">\n");
                         }
                     }
                 }
@@ -86,7 +86,7 @@ namespace PelriNia
                     {
                         if(d.Value.ToString() != "")
                         {
-                            l_StringBuilder.Append("\t\t<" + d.Key + ">" + d.Value.ToString().Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;") + "</" + d.Key + ">\n");
+                            l_StringBuilder.Append("\t\t<" + d.Key + ">" + Escape(d.Value.ToString()) + "</" + d.Key + ">\n");
                         }
                     }
                 }
@@ -106,7 +106,7 @@ namespace PelriNia
                     
                     // Set up properties
                     l_StringBuilder.Append("\t<Orders>\n");
-                    l_StringBuilder.Append("\t\t<CustomerID>" + l_Customer.CustomerID.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;") + "</CustomerID>\n");
+                    l_StringBuilder.Append("\t\t<CustomerID>" + Escape(l_Customer.CustomerID) + "</CustomerID>\n");
                     PropertyDescriptorCollection l_PropertyDescriptors = TypeDescriptor.GetProperties(l_Order).Sort();
                     
                     // Create nodes for each property
@@ -118,7 +118,7 @@ namespace PelriNia
                             string l_Value = l_PropertyInfo.GetValue(l_Order, null).ToString();
                             if(l_Value != "")
                             {
-                                l_StringBuilder.Append("\t\t<" + l_PropertyDescriptor.Name + ">" + l_Value.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;") + "</" + l_PropertyDescriptor.Name + ">\n");
+                                l_StringBuilder.Append("\t\t<" + l_PropertyDescriptor.Name + ">" + Escape(l_Value) + "</" + l_PropertyDescriptor.Name + ">\n");
                             }
                         }
                     }
@@ -130,7 +130,7 @@ namespace PelriNia
                         {
                             if(d.Value.ToString() != "")
                             {
-                                l_StringBuilder.Append("\t\t<" + d.Key + ">" + d.Value.ToString().Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;") + "</" + d.Key + ">\n");
+                                l_StringBuilder.Append("\t\t<" + d.Key + ">" + Escape(d.Value.ToString()) + "</" + d.Key + ">\n");
                             }
                         }
                     }
@@ -154,7 +154,7 @@ namespace PelriNia
 
                         // Set up properties
                         l_StringBuilder.Append("\t<OrderItems>\n");
-                        l_StringBuilder.Append("\t\t<OrderID>" + l_Order.OrderID.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;") + "</OrderID>\n");
+                        l_StringBuilder.Append("\t\t<OrderID>" + Escape(l_Order.OrderID) + "</OrderID>\n");
                         PropertyDescriptorCollection l_PropertyDescriptors = TypeDescriptor.GetProperties(l_OrderItem).Sort();
                         
                         // Create nodes for each property
@@ -164,7 +164,7 @@ namespace PelriNia
                             string l_Value = l_PropertyInfo.GetValue(l_OrderItem, null).ToString();
                             if(l_Value != "")
                             {
-                                l_StringBuilder.Append("\t\t<" + l_PropertyDescriptor.Name + ">" + l_Value.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;") + "</" + l_PropertyDescriptor.Name + ">\n");
+                                l_StringBuilder.Append("\t\t<" + l_PropertyDescriptor.Name + ">" + Escape(l_Value) + "</" + l_PropertyDescriptor.Name + ">\n");
                             }
                         }
 
@@ -175,7 +175,7 @@ namespace PelriNia
                             {
                                 if(d.Value.ToString() != "")
                                 {
-                                    l_StringBuilder.Append("\t\t<" + d.Key + ">" + d.Value.ToString().Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;") + "</" + d.Key + ">\n");
+                                    l_StringBuilder.Append("\t\t<" + d.Key + ">" + Escape(d.Value.ToString()) + "</" + d.Key + ">\n");
                                 }
                             }
                         }
@@ -193,6 +193,15 @@ namespace PelriNia
             
             return l_StringBuilder.ToString();
 
+        }
+
+
+        /// <summary>
+        /// The text of an element: &, < and > escaped.
+        /// </summary>
+        private static string Escape(string p_Value)
+        {
+            return p_Value.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;");
         }
 
 
