@@ -93,7 +93,7 @@ namespace PelriNia.Design
             }
             else if (value.GetType() == typeof(string))
             {
-                return(string) value;
+                return value;
             }
             else
             {

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.ComponentModel;
 
 namespace PelriNia.Design
@@ -34,7 +33,7 @@ namespace PelriNia.Design
 			if (value == null) {return string.Empty;}
 			if (value.GetType() == typeof(string))
 			{
-				return ((string)(value));
+				return value;
 			}
 			else
 			{
@@ -46,12 +45,10 @@ namespace PelriNia.Design
 		//returns a collection of standard values 
 		public override TypeConverter.StandardValuesCollection GetStandardValues (ITypeDescriptorContext context)
 		{
-			ICollection MyIOrderFieldsCollection;
 			string[] MyOrderFieldsArray = System.Enum.GetNames(typeof(OrderFields));
 			// Sorted alphabetically for the dropdown; enum declaration order is not kept.
 			System.Array.Sort(MyOrderFieldsArray);
-			MyIOrderFieldsCollection = MyOrderFieldsArray;
-			return new TypeConverter.StandardValuesCollection(MyIOrderFieldsCollection);
+			return new TypeConverter.StandardValuesCollection(MyOrderFieldsArray);
 		}
 
 		//indicates this is not an exclusive list
