@@ -203,7 +203,7 @@ namespace PelriNia
             {
                 // A provider of MSDASQL is the OLE DB bridge to ODBC, so such strings are opened
                 // with the ODBC classes instead of OLE DB.
-                if (Lower.ToLower().IndexOf("provider=msdasql") > -1)
+                if (Lower.IndexOf("provider=msdasql") > -1)
                 {
                     return DataBaseTypes.Odbc;
                 }
