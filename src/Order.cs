@@ -558,7 +558,7 @@ namespace PelriNia
 
         #endregion
 
-        #region Methds
+        #region Methods
 
 
         public OrderItem AddOrderItem()

@@ -9,7 +9,7 @@ namespace PelriNia.Design
     /// </summary>
     public class CustomerMappingConverter : TypeConverter
     {
-        #region TypeConverter - CusomerMap
+        #region TypeConverter - CustomerMap
 
         public CustomerMappingConverter()
         {
@@ -46,9 +46,9 @@ namespace PelriNia.Design
         {
             // Enum names are sorted alphabetically rather than kept in declaration order, so the
             // list is easy to scan.
-            string[] _arrayStrings = Enum.GetNames(typeof(CustomerFields));
-            Array.Sort(_arrayStrings);
-            return new TypeConverter.StandardValuesCollection(_arrayStrings);
+            string[] l_CustomerFieldNames = Enum.GetNames(typeof(CustomerFields));
+            Array.Sort(l_CustomerFieldNames);
+            return new TypeConverter.StandardValuesCollection(l_CustomerFieldNames);
 
         }
 
