@@ -136,7 +136,7 @@ namespace PelriNia
             {
                 CanUpdate = false;
             }
-            else if (System.Web.HttpContext.Current.Request["OrderIDString"].ToString().Trim() == "")
+            else if (System.Web.HttpContext.Current.Request["OrderIDString"].Trim() == "")
             {
                 CanUpdate = false;
             }
@@ -151,7 +151,7 @@ namespace PelriNia
                 string l_IdList = "";
                 if (OrderIdColumnIsNumeric == true)
                 {
-                    string[] l_IdArray = System.Web.HttpContext.Current.Request["OrderIDString"].ToString().Split(',');
+                    string[] l_IdArray = System.Web.HttpContext.Current.Request["OrderIDString"].Split(',');
                     ArrayList l_ValidIds = new ArrayList();
                     foreach (string l_Id in l_IdArray)
                     {
@@ -169,7 +169,7 @@ namespace PelriNia
                 }
                 else
                 {
-                    string[] l_IdArray = System.Web.HttpContext.Current.Request["OrderIDString"].ToString().Replace("'", "''").Split(',');
+                    string[] l_IdArray = System.Web.HttpContext.Current.Request["OrderIDString"].Replace("'", "''").Split(',');
                     l_IdList = "'" + String.Join("','", l_IdArray) + "'";
                 }
 

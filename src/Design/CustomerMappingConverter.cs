@@ -35,7 +35,7 @@ namespace PelriNia.Design
 
             if (value.GetType() == typeof(string))
             {
-                return value.ToString();
+                return value;
             }
 
             // Any non-string input is rejected with the standard conversion exception.
